@@ -1,0 +1,43 @@
+using System;
+using System.Data;
+using System.Linq;
+
+using System.Windows.Data;
+
+namespace CloudClippy.Converters
+{
+    [ValueConversion(typeof(DateTime), typeof(TimeSpan))]
+    public class DateTimeToTimeSpanConverter : IMultiValueConverter
+    {
+
+        #region IMultiValueConverter Members
+
+        public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            var dates = values.Select(e =>
+                {
+                    if (!(e is DateTime)) return default(DateTime);
+                    return (DateTime)e;
+                });
+
+            if (dates.Count() < 2)
+            {
+                return default(TimeSpan);
+            }
+
+            DateTime max = dates.Max();
+            DateTime min = dates.Min();
+
+            TimeSpan span = max - min;
+
+            return span;
+        }
+
+        public object[] ConvertBack(object value, Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture)
+        {
+            throw new NotImplementedException();
+        }
+
+        #endregion
+    }
+}

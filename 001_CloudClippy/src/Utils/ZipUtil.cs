@@ -1,0 +1,144 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using ICSharpCode.SharpZipLib.Zip;
+using System.Windows.Forms;
+using ICSharpCode.SharpZipLib.Checksums;
+using CloudClippy.ViewModel;
+
+namespace CloudClippy.Utils
+{
+    public static class ZipUtil
+    {
+        public static void ZipFiles(string inputFolderPath, string outputPathAndFile, string password, TrayMenuModel trayMenuModel)
+        {
+            ArrayList ar = GenerateFileList(inputFolderPath); //generate file list
+
+             // Parent path length plus one separator is cut from each file path, so entry names
+             // start with the input folder's own name. For example, with input C:\Data\Docs the
+             // parent C:\Data gives 7 + 1 = 8, and C:\Data\Docs\a.txt is stored as Docs\a.txt.
+             int TrimLength =(Directory.GetParent(inputFolderPath)).ToString().Length;
+            //find number of chars to remove    from original file path
+            TrimLength += 1; //remove '\'
+
+            ZipOutputStream OutputStream= new ZipOutputStream(File.Create(outputPathAndFile)); //create zip stream
+            // A null or empty password leaves the archive unencrypted.
+            if (password != null && password != String.Empty)
+                OutputStream.Password = password;
+            OutputStream.SetLevel(9);//maximum compression
+
+            ZipEntry ZipEntry;
+            FileStream ObjFileStream; byte[] content;
+            int cnt = 0;
+            foreach (string Fil in ar)//for each file, generate a zipentry
+            {
+                // Abort is checked only between files. Breaking out still finishes and closes the
+                // stream, so a partial archive is left on disk.
+                if (trayMenuModel.IsAborting)
+                    break;
+                // The countdown counts the current file, so the first file shows the total count.
+                trayMenuModel.ClipboardBoxWorkingStatus = (ar.Count - cnt).ToString() + C.L.Packen;
+                ZipEntry = new ZipEntry(Fil.Remove(0, TrimLength));
+                OutputStream.PutNextEntry(ZipEntry);
+
+                // Empty-folder markers get an entry but no data.
+                if (!Fil.EndsWith(@"/")) // if a file ends with '/' its a directory
+                {
+                    ObjFileStream = File.OpenRead(Fil);
+                    // The whole file is buffered in memory before it is written.
+                    content = new byte[ObjFileStream.Length];
+                    ObjFileStream.Read(content, 0, content.Length);
+                    ObjFileStream.Close();
+                    OutputStream.Write(content, 0, content.Length);
+                }
+                cnt++;
+            }
+            OutputStream.Finish();//Finish/Close the zip stream
+            OutputStream.Close();
+        }
+        static ArrayList GenerateFileList(string Dir)
+        {
+           ArrayList fils = new ArrayList();
+           bool Empty = true;
+           foreach (string file in Directory.GetFiles(Dir)) // add all files in directory
+           {
+               fils.Add(file);
+               Empty = false;
+           }
+           // A folder is listed as an empty marker only when it has neither files nor subfolders.
+           if (Empty && Directory.GetDirectories(Dir).Length == 0)
+           {
+               fils.Add(Dir + @"/"); // empty directory, add to list
+           }
+           foreach (string dirs in Directory.GetDirectories(Dir)) // recursive method for all subdirectories
+               foreach (object obj in GenerateFileList(dirs))
+               {
+                   fils.Add(obj);
+               }
+           return fils; // return file list
+        }
+        public static void UnZipFiles(string zipPathAndFile, string outputFolder, string password, bool deleteZipFile)
+        {
+            ZipInputStream s = new ZipInputStream(File.OpenRead(zipPathAndFile));
+            if(password!= null && password != String.Empty)
+                s.Password = password;
+            ZipEntry theEntry;
+            while ((theEntry = s.GetNextEntry()) != null)
+            {
+                string directoryName = outputFolder;
+                string pathToZip = System.IO.Path.GetFileName(theEntry.Name) ;
+
+                if (directoryName != "")
+                    Directory.CreateDirectory(directoryName);
+                    // Directory entries have an empty file name and are skipped. Any entry whose
+                    // name contains ".ini" anywhere is skipped too.
+                    if (pathToZip != string.Empty && theEntry.Name.IndexOf(".ini") < 0)
+                    {
+                        string file = directoryName + "\\" + theEntry.Name;
+                        // The same space removal is applied to the base path below, so both sides
+                        // of the prefix check agree.
+                        file = file.Replace("\\ ", "\\");
+                        string basePath = Path.GetFullPath((directoryName + "\\").Replace("\\ ", "\\"));
+                        file = Path.GetFullPath(file);
+                        // Entries that resolve outside the output folder, for example through
+                        // "..", are skipped.
+                        if (!file.StartsWith(basePath, StringComparison.OrdinalIgnoreCase))
+                            continue;
+                        //create directory
+                        string directoryName2 = Path.GetDirectoryName(file);
+                         if (!Directory.Exists(directoryName2)) Directory.CreateDirectory(directoryName2);
+
+                        FileStream streamWriter = File.Create(file);
+
+                        int size = 2048;
+                        byte[] data = new byte[2048];
+                        while (true)
+                        {
+                            // Read returns 0 at the end of the current entry's data, not at the
+                            // end of the archive.
+                            size = s.Read(data, 0, data.Length);
+                            if (size > 0)
+                            {
+                                streamWriter.Write(data, 0, size);
+                            }
+                            else
+                            {
+                                break;
+                            }
+                        }
+                        streamWriter.Close();
+                    }
+            }
+
+            s.Close();
+            // The archive is deleted only after the stream is closed, even if entries were
+            // skipped.
+            if (deleteZipFile)
+                File.Delete(zipPathAndFile);
+
+           
+        }
+
+    }
+}
