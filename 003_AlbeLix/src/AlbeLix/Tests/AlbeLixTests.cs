@@ -15,7 +15,7 @@ namespace AlbeLix.Tests {
             // Every entry in possibleLanguages must map to a non-empty culture name, so a language
             // added without a mapping fails here.
             foreach (string lang in LanguageSelection.possibleLanguages) {
-                Assert.IsNotNullOrEmpty(LanguageSelection.ExtractCulture(lang));
+                Assert.That(LanguageSelection.ExtractCulture(lang), Is.Not.Null.And.Not.Empty);
             }
             // Timing is only printed, never asserted.
             Console.WriteLine("Took " + (DateTime.Now - start).TotalMilliseconds);

@@ -1,0 +1,9 @@
+namespace AlbeLix.Enums
+{
+    public enum LicenseTypeEnum
+    {
+        Lite,
+        Free,
+        Premium
+    }
+}
