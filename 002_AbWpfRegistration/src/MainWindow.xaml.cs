@@ -44,6 +44,9 @@ namespace AbWpfRegistration
 			CurrentUser			= m_lrm.UserInfo;
 
 			this.InitializeComponent();
+			// Wired here: a Closing attribute in the XAML makes the generated code name the class
+			// AbWpfRegistration.MainWindow, which the class AbWpfRegistration hides.
+			this.Closing += Window_Closing;
 			InitLanguage();
 			
 			this.circularProgressBar.Visibility 		= Visibility.Collapsed;
