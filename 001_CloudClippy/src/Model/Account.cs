@@ -217,7 +217,7 @@ namespace CloudClippy.Model {
       } else if (result.StartsWith("ERROR: AnonymousLoginNotAllowed")) {
         throw new LoginException(LoginErrorEnum.AnonymousLoginNotAllowed);
       } else if (result.StartsWith("ERROR: WrongPassword") || result.StartsWith("ERROR: NoAuthentification")) {
-        throw new LoginException(LoginErrorEnum.WrongEmailAndPassword);
+        throw new LoginException(LoginErrorEnum.WrongPasswordOrEmail);
       } else if (result.StartsWith("ERROR: ")) {
         throw new ApiException(null, result);
       } else if (!result.StartsWith("<") && !result.StartsWith("SUCCESS:")) {

@@ -27,7 +27,7 @@ namespace CloudClippy.Model
         /// Contains the server url of the service
         /// </summary>
         private String serverUrl;
-        private String parentUrl = "http://connection.example/cloudclippyconnection-v1-02.xml";
+        private String parentUrl { get { return Properties.Settings.Default.ConnectionUrl; } }
 
         /// <summary>
         /// Contains the server url of the service

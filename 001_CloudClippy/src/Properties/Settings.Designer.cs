@@ -339,5 +339,17 @@ namespace CloudClippy.Properties
                 this["ABCompany"] = value;
             }
         }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://connection.example/cloudclippyconnection-v1-02.xml")]
+        public string ConnectionUrl {
+            get {
+                return ((string)(this["ConnectionUrl"]));
+            }
+            set {
+                this["ConnectionUrl"] = value;
+            }
+        }
     }
 }

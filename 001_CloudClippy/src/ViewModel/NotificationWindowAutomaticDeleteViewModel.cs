@@ -21,10 +21,10 @@ namespace CloudClippy.ViewModel
         }
 
         /// <summary>
-        /// Stored in the shared Commons setting, so the choice outlives this view model; every set
+        /// Stored in the shared C setting, so the choice outlives this view model; every set
         /// raises AutoHide, even when unchanged.
         /// </summary>
-        public bool AutoHide { get { return Commons.NotificationWindowAutomaticDeleteAutoHide; } set { Commons.NotificationWindowAutomaticDeleteAutoHide = value; InvokePropertyChanged("AutoHide"); } }
+        public bool AutoHide { get { return C.NotificationWindowAutomaticDeleteAutoHide; } set { C.NotificationWindowAutomaticDeleteAutoHide = value; InvokePropertyChanged("AutoHide"); } }
         string reason;
         public string Reason { get { return reason; } set { reason = value; InvokePropertyChanged("Reason"); } }
     }

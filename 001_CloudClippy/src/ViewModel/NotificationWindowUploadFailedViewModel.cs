@@ -18,14 +18,14 @@ namespace CloudClippy.ViewModel
 		}
 
 		/// <summary>
-		/// The value is stored in a static App setting, so it survives this instance.
+		/// The value is stored in a static C setting, so it survives this instance.
 		/// </summary>
 		public bool AutoHide
 		{
-			get { return App.NotificationWindowUploadFailedAutoHide; }
+			get { return C.NotificationWindowUploadFailedAutoHide; }
 			set
 			{
-				App.NotificationWindowUploadFailedAutoHide = value;
+				C.NotificationWindowUploadFailedAutoHide = value;
 				InvokePropertyChanged("AutoHide");
 			}
 		}

@@ -20,9 +20,9 @@ namespace CloudClippy.ViewModel
         }
 
         /// <summary>
-        /// Kept in the shared Commons welcome setting rather than a field; only this instance's
+        /// Kept in the shared C welcome setting rather than a field; only this instance's
         /// listeners are told when it changes.
         /// </summary>
-        public bool AutoHide { get { return Commons.NotificationWindowWelcomeAutoHide; } set { Commons.NotificationWindowWelcomeAutoHide = value; InvokePropertyChanged("AutoHide"); } }
+        public bool AutoHide { get { return C.NotificationWindowWelcomeAutoHide; } set { C.NotificationWindowWelcomeAutoHide = value; InvokePropertyChanged("AutoHide"); } }
     }
 }

@@ -53,16 +53,16 @@ namespace CloudClippy.ViewModel
 		}
 
 		/// <summary>
-		/// The value lives in the static App setting shared with
+		/// The value lives in the static C setting shared with
 		/// NotificationWindowUploadFailedViewModel.AutoHide. A change made there is not announced
 		/// here.
 		/// </summary>
 		public bool AutoHide
 		{
-			get { return App.NotificationWindowUploadFailedAutoHide; }
+			get { return C.NotificationWindowUploadFailedAutoHide; }
 			set
 			{
-				App.NotificationWindowUploadFailedAutoHide = value;
+				C.NotificationWindowUploadFailedAutoHide = value;
 				InvokePropertyChanged("AutoHide");
 			}
 		}
@@ -262,11 +262,11 @@ namespace CloudClippy.ViewModel
 		{
 			get
 			{
-				// The text comes from the localized strings in App.L.
+				// The text comes from the localized strings in C.L.
 				if(IsPremium)
-					return App.L.Premium;
+					return C.L.Premium;
 				else
-					return App.L.UserLimitOverview_CurrentAccountTypeFree;
+					return C.L.UserLimitOverview_CurrentAccountTypeFree;
 			}
 		}
 	}

@@ -13,6 +13,7 @@ namespace CloudClippy.Views
     public partial class NotificationWindowAutomaticDelete : Window
     {
         AccountInfo accountInfo;
+        private NotificationWindowAutomaticDeleteViewModel modelObject { get { return (NotificationWindowAutomaticDeleteViewModel)FindResource("modelObject"); } }
 
         public NotificationWindowAutomaticDelete(String reason, AccountInfo accountInfo)
         {

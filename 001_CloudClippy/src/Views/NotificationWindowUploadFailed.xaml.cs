@@ -14,6 +14,7 @@ namespace CloudClippy.Views
   public partial class NotificationWindowUploadFailed
   {
     private AccountInfo accountInfo;
+    private NotificationWindowUploadFailedViewModel modelObject { get { return (NotificationWindowUploadFailedViewModel)FindResource("modelObject"); } }
 
     #region constructor
         

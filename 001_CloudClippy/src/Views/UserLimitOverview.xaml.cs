@@ -9,6 +9,8 @@ namespace CloudClippy.Views
   /// </summary>
   public partial class UserLimitOverview
   {
+    private ViewModel.UserLimitOverviewViewModel modelObject { get { return (ViewModel.UserLimitOverviewViewModel)FindResource("modelObject"); } }
+
     #region constructor
 
     public UserLimitOverview(AccountInfo accountInfo)

@@ -1,0 +1,9 @@
+namespace CloudClippy.Model
+{
+    public enum LoginErrorEnum
+    {
+        AnonymousLoginNotAllowed,
+        WrongPasswordOrEmail,
+        LogoutBecauseOfRegistrationForce
+    }
+}

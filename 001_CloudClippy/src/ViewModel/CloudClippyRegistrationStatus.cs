@@ -1,0 +1,10 @@
+namespace CloudClippy.ViewModel
+{
+    public enum CloudClippyRegistrationStatus
+    {
+        Unregistered,
+        WaitingForActivation,
+        WaitingForPasswordCreation,
+        Registered
+    }
+}

@@ -1,0 +1,9 @@
+namespace CloudClippy.ViewModel
+{
+    public enum NotificationFormType
+    {
+        AutomaticDelete,
+        UploadFailed,
+        IsFullPleaseRegisterForUnlock
+    }
+}
