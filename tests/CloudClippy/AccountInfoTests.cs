@@ -2,7 +2,7 @@ using CloudClippy.Model;
 using CloudClippy.Utils;
 using NUnit.Framework;
 
-namespace Tests.CloudClippy
+namespace Tests
 {
     [TestFixture]
     public class AccountInfoTests

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using CloudClippy.ViewModel;
 using NUnit.Framework;
 
-namespace Tests.CloudClippy
+namespace Tests
 {
     [TestFixture]
     public class HistoryTests

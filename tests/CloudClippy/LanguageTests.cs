@@ -2,7 +2,7 @@ using System.Globalization;
 using CloudClippy;
 using NUnit.Framework;
 
-namespace Tests.CloudClippy
+namespace Tests
 {
     [TestFixture]
     public class LanguageTests

@@ -515,7 +515,6 @@ namespace CloudClippy.Model {
           result = reader.ReadToEnd();
         }
 
-      } catch (OperationCanceledException) {
       } finally {
         try {
           if (requestStream != null) {
