@@ -501,7 +501,7 @@ namespace CloudClippy.ViewModel
             set
             {
                 abortConnectionString = value;
-                InvokePropertyChanged("AbortString");
+                InvokePropertyChanged("AbortConnectionString");
             }
         } 
         #endregion
