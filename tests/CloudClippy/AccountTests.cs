@@ -174,6 +174,36 @@ namespace Tests
             Assert.That(((TextElement)notified[0].CloudElement).Content, Is.EqualTo("from the other PC"));
         }
 
+        /// <summary>
+        /// An element deleted at its download limit is notified once, for the automatic-delete window.
+        /// </summary>
+        [Test]
+        public void AutomaticDeleteIsNotifiedOnce()
+        {
+            var account = NewAccount();
+            var notified = new List<Notification>();
+            account.collectionChanged += delegate { };
+            account.notificationArrived += notified.Add;
+            account.PostText("downloaded once only");
+            account.CheckNotificationList();
+            account.GetTextElements();
+            server.DownloadLimit = 1;
+            try
+            {
+                account.DownloadText(account.TextElements[0].Id);
+            }
+            finally
+            {
+                server.DownloadLimit = 10;
+            }
+
+            account.CheckNotificationList();
+            account.CheckNotificationList();
+
+            Assert.That(notified, Has.Count.EqualTo(1));
+            Assert.That(notified[0].Type, Is.EqualTo(NotificationType.AutomaticDeleteByDownloadLimit));
+        }
+
         [Test]
         public void AccountInfoCountsThePosts()
         {
