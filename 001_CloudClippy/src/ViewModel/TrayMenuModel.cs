@@ -1312,6 +1312,7 @@ namespace CloudClippy.ViewModel
                     Thread.Sleep(1000);
                     if (!IsConnecting || !ConnectionError)
                     {
+                        retryCounterRunning = false;
                         return;
                     }
                 }
