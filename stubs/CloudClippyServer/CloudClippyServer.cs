@@ -182,6 +182,10 @@ namespace CloudClippyServer
                 }
             }
 
+            if (name.Length == 0)
+            {
+                return Reply.Html(Page("CloudClippy", "<h1>CloudClippy</h1>"));
+            }
             if (name == "cloudclippyconnection-v1-02.xml")
             {
                 return Reply.Text(200, BaseUrl);
@@ -336,10 +340,6 @@ namespace CloudClippyServer
         // The checks of a post, in this order; null when the element fits.
         private string RoomError(StoredAccount account, bool tooBig, string tooBigError, long bytes)
         {
-            if (account.Elements.Count >= ElementCountLimit)
-            {
-                return "ERROR: TooManyElements";
-            }
             if (tooBig)
             {
                 return tooBigError;
@@ -368,6 +368,11 @@ namespace CloudClippyServer
             element.Text = text;
             element.Data = data;
             element.Filename = filename;
+            // At the count limit the oldest elements make room for the new one.
+            while (account.Elements.Count >= ElementCountLimit)
+            {
+                account.Elements.RemoveAt(0);
+            }
             account.Elements.Add(element);
             AddNotification(account, element.Id, "PostedNewElement");
             return element.Id;
@@ -401,12 +406,7 @@ namespace CloudClippyServer
 
         private void RemoveOldElements()
         {
-            DateTime now = DateTime.Now;
-            if (MaxAge > now - DateTime.MinValue)
-            {
-                return;
-            }
-            DateTime oldest = now - MaxAge;
+            DateTime oldest = DateTime.Now - MaxAge;
             foreach (StoredAccount account in accounts)
             {
                 foreach (StoredElement element in account.Elements.Where(e => e.CreatedOn < oldest).ToList())

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -204,15 +205,23 @@ namespace Tests
             Assert.That(notified[0].Type, Is.EqualTo(NotificationType.AutomaticDeleteByDownloadLimit));
         }
 
+        /// <summary>
+        /// At the element count limit a post still succeeds: the service deletes the oldest element for it.
+        /// </summary>
         [Test]
-        public void AccountInfoCountsThePosts()
+        public void PostAtTheCountLimitDeletesTheOldest()
         {
             var account = NewAccount();
-            account.PostText("abc");
-            account.PostFile(NewFile("data.bin", 100));
+            var limit = account.AccountInfo.ElementCountLimit;
+            for (var i = 0; i <= limit; i++)
+            {
+                account.PostText("text " + i);
+            }
 
-            Assert.That(account.AccountInfo.SavedElements, Is.EqualTo(2));
-            Assert.That(account.AccountInfo.UsedSpace, Is.EqualTo(103));
+            account.GetTextElements();
+
+            Assert.That(account.TextElements, Has.Count.EqualTo(limit));
+            Assert.That(account.TextElements.Select(t => t.Content), Does.Not.Contain("text 0").And.Contain("text " + limit));
         }
 
         /// <summary>
