@@ -92,7 +92,6 @@ namespace CloudClippy
         public static LicenseTypeEnum LicenseType
         {
             get { return App.LicenseType; }
-            set { App.LicenseType = value; }
         }
 
         public static bool AutomaticUpdatesEnabledStatic
@@ -136,7 +135,6 @@ namespace CloudClippy
         public static bool IsFirstTimeUsage
         {
             get { return Sk.GetValue("IsFirstTimeUsage", true); }
-            set { Sk.SetEntry("IsFirstTimeUsage", value); }
         }
 
         public static bool IsFirstTimeClipboardContentChanged

@@ -20,8 +20,6 @@ namespace AbSettingsKeeper
 {
     public class SettingsEntry
     {
-        public string Key { get; set; }
-
         public string Value { get; set; }
 
         /// <summary>
@@ -90,7 +88,7 @@ namespace AbSettingsKeeper
         public SettingsEntry GetEntry(string key)
         {
             string value;
-            return TryGet(key, out value) ? new SettingsEntry { Key = key, Value = value } : null;
+            return TryGet(key, out value) ? new SettingsEntry { Value = value } : null;
         }
 
         public void SetEntry(string key, bool value)

@@ -1,7 +1,5 @@
-namespace AlbeLix.Enums
-{
-    public enum LicenseTypeEnum
-    {
+namespace AlbeLix.Enums {
+    public enum LicenseTypeEnum {
         Lite,
         Free,
         Premium

@@ -5,10 +5,8 @@ using System.Net;
 using System.Text;
 using System.Text.RegularExpressions;
 
-namespace AlbeLix.Internet
-{
-    public static class InternetTools
-    {
+namespace AlbeLix.Internet {
+    public static class InternetTools {
         /// <summary>
         /// Letters of any script, digits and . _ % + - before the @, a dotted domain after it.
         /// </summary>
@@ -17,19 +15,16 @@ namespace AlbeLix.Internet
         /// <summary>
         /// Throw-away mail services.
         /// </summary>
-        private static readonly string[] SpamDomains =
-        {
+        private static readonly string[] SpamDomains = {
             "mailinator.com", "trashmail.com", "trash-mail.com", "10minutemail.com", "guerrillamail.com",
             "wegwerfmail.de", "spambog.com", "yopmail.com", "discardmail.com", "einrot.com"
         };
 
-        public static bool IsEmailValidRegex(string email)
-        {
+        public static bool IsEmailValidRegex(string email) {
             return !string.IsNullOrEmpty(email) && EmailRegex.IsMatch(email.Trim());
         }
 
-        public static bool IsEmailSpam(string email)
-        {
+        public static bool IsEmailSpam(string email) {
             if (string.IsNullOrEmpty(email) || !email.Contains("@"))
                 return false;
             var domain = email.Trim().Substring(email.Trim().LastIndexOf('@') + 1).ToLowerInvariant();
@@ -39,17 +34,13 @@ namespace AlbeLix.Internet
         /// <summary>
         /// The body of the page, or null when it can't be had.
         /// </summary>
-        public static string DownloadURL(string url)
-        {
-            try
-            {
-                using (var client = new WebClient { Encoding = Encoding.UTF8 })
-                {
+        public static string DownloadURL(string url) {
+            try {
+                using (var client = new WebClient { Encoding = Encoding.UTF8 }) {
                     return client.DownloadString(url);
                 }
             }
-            catch (Exception)
-            {
+            catch (Exception) {
                 return null;
             }
         }
@@ -57,8 +48,7 @@ namespace AlbeLix.Internet
         /// <summary>
         /// Opens the address in the default browser.
         /// </summary>
-        public static void OpenURL(string url)
-        {
+        public static void OpenURL(string url) {
             Process.Start(new ProcessStartInfo(url) { UseShellExecute = true });
         }
     }

@@ -5,18 +5,14 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Shapes;
 
-namespace TimeSheep
-{
+namespace TimeSheep {
     /// <summary>
     /// A spinning progress circle: three quarters of a ring that turns once a second.
     /// </summary>
-    public class CircularProgressBar : UserControl
-    {
-        public CircularProgressBar()
-        {
+    public class CircularProgressBar : UserControl {
+        public CircularProgressBar() {
             var rotation = new RotateTransform();
-            var ring = new Ellipse
-            {
+            var ring = new Ellipse {
                 Stroke = Brushes.SteelBlue,
                 StrokeThickness = 4,
                 StrokeDashArray = new DoubleCollection { 15, 5 },
