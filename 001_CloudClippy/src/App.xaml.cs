@@ -226,7 +226,8 @@ namespace CloudClippy
                 }
 
                 // On Yes, all other same-named processes are killed and a fresh copy is started;
-                // this process then returns without holding the mutex.
+                // this process first closes its mutex handle, so the copy is the first instance, and
+                // then shuts down.
                 if (MessageBox.Show(string.Format(C.L.IsRunning, C.S.AppName), C.S.AppName, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                 {
                     Process[] myProcesses = Process.GetProcessesByName(C.S.AppName);
@@ -250,8 +251,10 @@ namespace CloudClippy
 
                     //reopen app:
                     C.log("Other instance closed");
+                    mutex_.Close();
 
                     Process.Start(C.GetAppDirectory() + "\\" + C.S.AppName +".exe");
+                    Current.Shutdown();
                 }
                 else
                 {

@@ -157,11 +157,10 @@ namespace CloudClippyServer
 
         private Reply Route(HttpListenerRequest request)
         {
-            // The client does not escape the values of its GET urls, so the raw query is read here.
             string raw = request.RawUrl ?? "/";
             int q = raw.IndexOf('?');
             string name = Uri.UnescapeDataString((q >= 0 ? raw.Substring(0, q) : raw).Trim('/'));
-            Dictionary<string, string> p = ParseForm(q >= 0 ? raw.Substring(q + 1) : "", false);
+            Dictionary<string, string> p = ParseForm(q >= 0 ? raw.Substring(q + 1) : "");
             bool post = request.HttpMethod == "POST";
             Upload file = null;
             if (post)
@@ -175,7 +174,7 @@ namespace CloudClippyServer
                 }
                 else
                 {
-                    foreach (KeyValuePair<string, string> pair in ParseForm(Utf8.GetString(body.ToArray()), true))
+                    foreach (KeyValuePair<string, string> pair in ParseForm(Utf8.GetString(body.ToArray())))
                     {
                         p[pair.Key] = pair.Value;
                     }
@@ -467,8 +466,8 @@ namespace CloudClippyServer
                 "<p>Registered: " + WebUtility.HtmlEncode(email) + ". Log in with this e-mail and password.</p>"));
         }
 
-        // Form data: '+' is a space in POST bodies; GET queries keep it, as the client sends their values raw.
-        private static Dictionary<string, string> ParseForm(string text, bool plusIsSpace)
+        // Form data, of a query or a POST body: '+' is a space.
+        private static Dictionary<string, string> ParseForm(string text)
         {
             Dictionary<string, string> result = new Dictionary<string, string>();
             foreach (string pair in text.Split('&'))
@@ -480,12 +479,7 @@ namespace CloudClippyServer
                 int eq = pair.IndexOf('=');
                 string key = eq >= 0 ? pair.Substring(0, eq) : pair;
                 string value = eq >= 0 ? pair.Substring(eq + 1) : "";
-                if (plusIsSpace)
-                {
-                    key = key.Replace('+', ' ');
-                    value = value.Replace('+', ' ');
-                }
-                result[Uri.UnescapeDataString(key)] = Uri.UnescapeDataString(value);
+                result[Uri.UnescapeDataString(key.Replace('+', ' '))] = Uri.UnescapeDataString(value.Replace('+', ' '));
             }
             return result;
         }

@@ -225,14 +225,14 @@ namespace Tests
         }
 
         /// <summary>
-        /// After register.php gave the account an e-mail and password, those log in; a wrong password and
-        /// the long id alone are refused.
+        /// After register.php gave the account an e-mail and password, those log in, also with '+' and '&' in
+        /// the e-mail; a wrong password and the long id alone are refused.
         /// </summary>
         [Test]
         public void ProtectedAccountLogsInOnlyWithItsPassword()
         {
             var longId = NewAccount().CloudClippyID;
-            var email = "tester+" + longId + "@mailhost.example";
+            var email = "tester+" + longId + "&co@mailhost.example";
             using (var browser = new WebClient())
             {
                 browser.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";

@@ -14,7 +14,8 @@ namespace CloudClippy.Converters
 
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            var dates = values.Select(e =>
+            // Unset or non-date values are left out; fewer than two dates give a zero span.
+            var dates = values.Where(e => e is DateTime).Select(e =>
                 {
                     if (!(e is DateTime)) return default(DateTime);
                     return (DateTime)e;

@@ -193,12 +193,12 @@ namespace CloudClippy.Model {
     }
 
     public void OpenRegisterUrl(string email) {
-      InternetTools.OpenURL(GetConnectionString(string.Format("register.php?email={0}&longId={1}", email, this.cloudClippyId)));
+      InternetTools.OpenURL(GetConnectionString(string.Format("register.php?email={0}&longId={1}", WebUtility.UrlEncode(email), this.cloudClippyId)));
     }
 
     private void UpdateAccountInfo() {
-      string url = Account.GetConnectionString(string.Format("account.info.xml.php?&username={0}&password={1}&longId={2}", username, password, this.cloudClippyId));
-      string result = RestfulHelper.ExecuteGetRequest(new Uri(url));
+      string url = Account.GetConnectionString("account.info.xml.php?");
+      string result = RestfulHelper.ExecutePostRequest(new Uri(url), this.GetCredentialParameters());
       this.LoginErrorHandling(result);
 
       try {
@@ -210,6 +210,14 @@ namespace CloudClippy.Model {
 
     }
 
+
+    private Dictionary<string, string> GetCredentialParameters() {
+      Dictionary<string, string> parameters = new Dictionary<string, string>();
+      parameters.Add("username", username);
+      parameters.Add("password", password);
+      parameters.Add("longId", cloudClippyId);
+      return parameters;
+    }
 
     private void LoginErrorHandling(string result) {
       if (result == null) {
@@ -258,11 +266,11 @@ namespace CloudClippy.Model {
     }
 
     public void UpdateNotificationList() {
-      String url = GetConnectionString(string.Format("notification.xml.php?&username={0}&password={1}&longId={2}", username, password, this.cloudClippyId));
+      String url = GetConnectionString("notification.xml.php?");
 
       String result = null;
 
-      result = RestfulHelper.ExecuteGetRequest(new Uri(url));
+      result = RestfulHelper.ExecutePostRequest(new Uri(url), this.GetCredentialParameters());
 
       XmlSerializer ser = new XmlSerializer(typeof(ObservableCollection<Notification>));
 
@@ -351,9 +359,9 @@ namespace CloudClippy.Model {
     #endregion
 
     public void GetTextElements() {
-      string url = GetConnectionString(string.Format("textelement.xml.php?&username={0}&password={1}&longId={2}", username, password,this.cloudClippyId));
+      string url = GetConnectionString("textelement.xml.php?");
 
-      string result = RestfulHelper.ExecuteGetRequest(new Uri(url));
+      string result = RestfulHelper.ExecutePostRequest(new Uri(url), this.GetCredentialParameters());
 
       XmlSerializer ser = new XmlSerializer(typeof(ObservableCollection<TextElement>));
 
@@ -367,9 +375,9 @@ namespace CloudClippy.Model {
     }
 
     public void GetFileElements() {
-      string url = GetConnectionString(string.Format("fileelement.xml.php?&username={0}&password={1}&longId={2}", username, password, this.cloudClippyId));
+      string url = GetConnectionString("fileelement.xml.php?");
 
-      string result = RestfulHelper.ExecuteGetRequest(new Uri(url));
+      string result = RestfulHelper.ExecutePostRequest(new Uri(url), this.GetCredentialParameters());
 
       XmlSerializer ser = new XmlSerializer(typeof(ObservableCollection<FileElement>));
 
@@ -535,7 +543,7 @@ namespace CloudClippy.Model {
     }
 
     public string DownloadFile(string id) {
-      string url = Account.GetConnectionString(string.Format("fileelement.getfile.php?id={0}&username={1}&password={2}&longId={3}", id, this.username, this.password, this.cloudClippyId));
+      string url = Account.GetConnectionString(string.Format("fileelement.getfile.php?id={0}&username={1}&password={2}&longId={3}", id, WebUtility.UrlEncode(this.username), WebUtility.UrlEncode(this.password), this.cloudClippyId));
       string filename = this.GetFilename(id);
       string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Obrotia\\CloudClippy\\Temp");
       if (!Directory.Exists(folder)) {
@@ -590,12 +598,14 @@ namespace CloudClippy.Model {
     }
 
     public void DeleteElement(string id) {
-      string url = GetConnectionString(string.Format("deleteelement.php?id={0}&username={1}&password={2}&longId={3}", id, username, password, cloudClippyId));
+      string url = GetConnectionString("deleteelement.php?");
+      Dictionary<string, string> parameters = this.GetCredentialParameters();
+      parameters.Add("id", id);
 
       string result = null;
 
       try {
-        result = RestfulHelper.ExecuteGetRequest(new Uri(url));
+        result = RestfulHelper.ExecutePostRequest(new Uri(url), parameters);
       } catch (Exception exp) {
         throw new ApiException(exp.Message, exp, result);
       }
@@ -643,7 +653,7 @@ namespace CloudClippy.Model {
         }
       }
       this.UpdateAccountInfo();
-      if (deserializedCollection != null) {
+      if (deserializedCollection != null && deserializedCollection.Count > 0) {
         return deserializedCollection[0].Content;
       } else {
         return null;

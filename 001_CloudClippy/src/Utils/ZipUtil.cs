@@ -15,14 +15,15 @@ namespace CloudClippy.Utils
         {
             ArrayList ar = GenerateFileList(inputFolderPath); //generate file list
 
-             // Parent path length plus one separator is cut from each file path, so entry names
-             // start with the input folder's own name. For example, with input C:\Data\Docs the
-             // parent C:\Data gives 7 + 1 = 8, and C:\Data\Docs\a.txt is stored as Docs\a.txt.
-             int TrimLength =(Directory.GetParent(inputFolderPath)).ToString().Length;
+             // Parent path length, without a trailing separator, plus one separator is cut from each
+             // file path, so entry names start with the input folder's own name. For example, with
+             // input C:\Data\Docs the parent C:\Data gives 7 + 1 = 8, and C:\Data\Docs\a.txt is stored
+             // as Docs\a.txt; with input C:\Docs the parent C:\ gives 2 + 1 = 3.
+             int TrimLength =(Directory.GetParent(inputFolderPath)).ToString().TrimEnd(Path.DirectorySeparatorChar).Length;
             //find number of chars to remove    from original file path
             TrimLength += 1; //remove '\'
 
-            ZipOutputStream OutputStream= new ZipOutputStream(File.Create(outputPathAndFile)); //create zip stream
+            using ZipOutputStream OutputStream= new ZipOutputStream(File.Create(outputPathAndFile)); //create zip stream
             // A null or empty password leaves the archive unencrypted.
             if (password != null && password != String.Empty)
                 OutputStream.Password = password;
@@ -45,11 +46,12 @@ namespace CloudClippy.Utils
                 // Empty-folder markers get an entry but no data.
                 if (!Fil.EndsWith(@"/")) // if a file ends with '/' its a directory
                 {
-                    ObjFileStream = File.OpenRead(Fil);
                     // The whole file is buffered in memory before it is written.
-                    content = new byte[ObjFileStream.Length];
-                    ObjFileStream.Read(content, 0, content.Length);
-                    ObjFileStream.Close();
+                    using (ObjFileStream = File.OpenRead(Fil))
+                    {
+                        content = new byte[ObjFileStream.Length];
+                        ObjFileStream.Read(content, 0, content.Length);
+                    }
                     OutputStream.Write(content, 0, content.Length);
                 }
                 cnt++;
@@ -80,7 +82,7 @@ namespace CloudClippy.Utils
         }
         public static void UnZipFiles(string zipPathAndFile, string outputFolder, string password, bool deleteZipFile)
         {
-            ZipInputStream s = new ZipInputStream(File.OpenRead(zipPathAndFile));
+            using ZipInputStream s = new ZipInputStream(File.OpenRead(zipPathAndFile));
             if(password!= null && password != String.Empty)
                 s.Password = password;
             ZipEntry theEntry;
@@ -109,7 +111,7 @@ namespace CloudClippy.Utils
                         string directoryName2 = Path.GetDirectoryName(file);
                          if (!Directory.Exists(directoryName2)) Directory.CreateDirectory(directoryName2);
 
-                        FileStream streamWriter = File.Create(file);
+                        using FileStream streamWriter = File.Create(file);
 
                         int size = 2048;
                         byte[] data = new byte[2048];

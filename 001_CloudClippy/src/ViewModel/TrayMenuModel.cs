@@ -1435,7 +1435,8 @@ namespace CloudClippy.ViewModel
         /// </summary>
         private void UpdateHistoryList()
         {
-            historyElements = new List<HistoryElement>();
+            // Built apart and then swapped in, so the view never reads a list being filled.
+            var historyElements = new List<HistoryElement>();
             int index = 0;
             foreach (TextElement element in account.TextElements)
             {
@@ -1463,6 +1464,7 @@ namespace CloudClippy.ViewModel
                 index++;
             }
             historyElements.Sort(new HistoryComparer());
+            this.historyElements = historyElements;
             InvokePropertyChanged(@"HistoryElements");
         }
 
@@ -1495,7 +1497,7 @@ namespace CloudClippy.ViewModel
                     catch (ApiException ae)
                     {
                         IsWorking = false;
-                        throw ae;
+                        C.ReportBug(ae);
                     }
                     catch
                     {
@@ -1670,7 +1672,7 @@ namespace CloudClippy.ViewModel
         {
             using (var fileStream = new FileStream(filePath, FileMode.Create))
             {
-                BitmapEncoder encoder = new JpegBitmapEncoder();
+                BitmapEncoder encoder = new PngBitmapEncoder();
                 encoder.Frames.Add(BitmapFrame.Create(bitmapSource));
                 encoder.Save(fileStream);
             }

@@ -67,7 +67,8 @@ namespace CloudClippy.Views
 						handled = true;
 					break;
 				case TrayMenu.WM_SETCURSOR:                    
-					if (!IsOverClientArea(hwnd, wParam, lParam))
+					// The low word of lParam holds the hit-test code.
+					if ((lParam.ToInt32() & 0xFFFF) != TrayMenu.HTCLIENT)
 					{
 						// The high word of lParam holds the mouse message that triggered the
 						// cursor update.
@@ -91,6 +92,8 @@ namespace CloudClippy.Views
 					{
 						clipboardChangedEvent();
 					}
+					// Passed on, so the viewers after this one in the chain see the change too.
+					User32.SendMessage(_ClipboardViewerNext, msg, wParam, lParam);
 					break;
 				case TrayMenu.WM_CHANGECBCHAIN:
 					// The viewer being removed is our successor, so its own successor (lParam)
