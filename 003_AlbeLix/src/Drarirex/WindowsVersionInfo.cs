@@ -91,7 +91,12 @@ namespace Drarirex {
             StringBuilder sb = new StringBuilder(260);
             // The call returns the WOW64 directory length on a 64-bit system and 0 on a 32-bit
             // one, so any positive result means 64-bit regardless of this process's own bitness.
-            uint result = GetSystemWow64Directory(sb, 260u);
+            uint result = 0;
+            try {
+                result = GetSystemWow64Directory(sb, 260u);
+            } catch (EntryPointNotFoundException) {
+                // Windows 2000, NT 4.0 and 98/Me lack this export; they have no 64-bit edition.
+            }
             if (result > 0)
                 return WindowsVersionBitness.x64bit;
             else
@@ -103,7 +108,12 @@ namespace Drarirex {
         /// </summary>
         public static bool is64bit() {
             StringBuilder sb = new StringBuilder(260);
-            uint result = GetSystemWow64Directory(sb, 260u);
+            uint result = 0;
+            try {
+                result = GetSystemWow64Directory(sb, 260u);
+            } catch (EntryPointNotFoundException) {
+                // Windows 2000, NT 4.0 and 98/Me lack this export; they have no 64-bit edition.
+            }
             if (result > 0)
                 return true;
             else
