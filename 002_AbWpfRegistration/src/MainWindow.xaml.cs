@@ -293,6 +293,7 @@ namespace AbWpfRegistration
 					RegistrationCodeQualifier regFlag = m_lrm.RequestRegistrationEmailWithActivationLink(CurrentUser);
 					Application.Current.Dispatcher.BeginInvoke(
 						new ThreadStart(delegate {
+							this.Cursor = Cursors.Arrow;
 
 							if (regFlag == RegistrationCodeQualifier.Pending)
 							{
@@ -331,7 +332,6 @@ namespace AbWpfRegistration
 			{
 				MessageBox.Show(m_lang.GetEntry("AbCore.AbNewsletterAbo.InvalidEmail"));
 			}
-			this.Cursor = Cursors.Arrow;
 		}
 
 		private void SaveUpdatedUserInfoToFile(AbUserInfo ui = null)
@@ -371,7 +371,9 @@ namespace AbWpfRegistration
 			if (gridUnlockCode != null)
 				gridUnlockCode.Visibility 				= Visibility.Collapsed;
 			
-			// Now close this window.
+			// Now close this window; an earlier close timer is replaced.
+			if (closeMeTimer != null)
+				closeMeTimer.Dispose();
 			closeMeTimer = new Timer(closeMeTimerTick, null, 4000, 4000);
 		}
 		
@@ -410,7 +412,7 @@ namespace AbWpfRegistration
 			textHasChanged = true;
 			
 			if (m_emailTextLostForcusFirstTime)
-				CheckIsEmailOkayAndSetFeedback();
+				CheckIsEmailOkayAndSetFeedback(true);
 			
 			if (InternetTools.IsEmailValidRegex(m_email.Text) || String.IsNullOrEmpty(m_email.Text))
 			{
