@@ -1937,6 +1937,9 @@ namespace CloudClippy.ViewModel
                     {
                          
                     }
+                    catch (ApiException)
+                    {
+                    }
                     GeneralHelper.BrakeOperation(startOperation, TimeSpan.FromSeconds(2));
                     dispatcher.BeginInvoke((ThreadStart)delegate
                     {
@@ -2008,6 +2011,9 @@ namespace CloudClippy.ViewModel
                         filename = account.DownloadFile(updateElement.Id);
                     }
                     catch (WebException)
+                    {
+                    }
+                    catch (ApiException)
                     {
                     }
                     dispatcher.BeginInvoke((ThreadStart)delegate
