@@ -225,8 +225,8 @@ namespace Tests
         }
 
         /// <summary>
-        /// After register.php gave the account an e-mail and password, those log in, also with '+' and '&' in
-        /// the e-mail; a wrong password and the long id alone are refused.
+        /// After register.php gave the account an e-mail and password, those log in, also with a plus sign and
+        /// an ampersand in the e-mail; a wrong password and the long id alone are refused.
         /// </summary>
         [Test]
         public void ProtectedAccountLogsInOnlyWithItsPassword()
