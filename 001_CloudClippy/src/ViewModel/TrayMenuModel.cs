@@ -803,7 +803,7 @@ namespace CloudClippy.ViewModel
                                                             "\\Obrotia\\CloudClippy\\.data";
 
             dispatcher = Dispatcher.CurrentDispatcher;
-            timeSync.Tick += timSync_Tick;
+            timeSync.Tick += timeSync_Tick;
             timeSync.Interval = TimeSpan.FromSeconds(5);
 
             timeReg.Tick += timeReg_Tick;
@@ -941,7 +941,7 @@ namespace CloudClippy.ViewModel
                     return false;
                 }
             }
-            ConnectingStatus = string.Format(C.L.CreatingNewAccount2);
+            ConnectingStatus = C.L.CreatingNewAccount2;
 
             return account.RequestNewLongId();
         }
@@ -1221,9 +1221,9 @@ namespace CloudClippy.ViewModel
         /// <summary>
         ///     Startet den Abgleich ob neue Notifications anstehen
         /// </summary>
-        /// <param name="state"></param>
+        /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void timSync_Tick(object state, EventArgs e)
+        private void timeSync_Tick(object sender, EventArgs e)
         {
             timeSync.Stop();
             if (!IsLoggedIn)
@@ -1695,7 +1695,7 @@ namespace CloudClippy.ViewModel
                 {
                     rootFolder = CopyFileHelper.GetRootFolder(itemToCopyCollection);
                 }
-                catch (RootFolderException rfex)
+                catch (RootFolderException)
                 {
                     return null;
                 }
@@ -1703,10 +1703,10 @@ namespace CloudClippy.ViewModel
                 var newTempDir = CopyFileHelper.GetNewTemporaryFolder(folderName, tempDirectory);
                 Directory.CreateDirectory(newTempDir);
                 //Binde die Dateien in das temporäre Verzeichnis
-                var folderCollection = new Dictionary<int, List<string>>();
+                var fileLists = new Dictionary<int, List<string>>();
                 var folders = new Dictionary<int, List<string>>();
                 int folderIndex = 0;
-                int foldersFound = 0;
+                int filesLeft = 0;
                 foreach (var itemToCopy in itemToCopyCollection)
                 {
                     if (IsAborting)
@@ -1715,19 +1715,19 @@ namespace CloudClippy.ViewModel
                     }
                     ClipboardBoxWorkingStatus = C.L.DateienZusammenstellen;
                     //Schritt 02: Sammle alle Verzeichnisse und Dateien
-                    List<string> itemList = new List<string>();
+                    List<string> fileList = new List<string>();
                     List<string> localFolders = new List<string>();
-                    folderCollection.Add(folderIndex, itemList);
+                    fileLists.Add(folderIndex, fileList);
                     folders.Add(folderIndex, localFolders);
                     if (Directory.Exists(itemToCopy))
                     {
-                        CopyFileHelper.TraverseTree(itemToCopy, localFolders, itemList);
-                        foldersFound += itemList.Count;
+                        CopyFileHelper.TraverseTree(itemToCopy, localFolders, fileList);
+                        filesLeft += fileList.Count;
                     }
                     else
                     {
-                        itemList.Add(itemToCopy);
-                        foldersFound++;
+                        fileList.Add(itemToCopy);
+                        filesLeft++;
                     }
                     folderIndex++;
                 }
@@ -1740,16 +1740,16 @@ namespace CloudClippy.ViewModel
                     {
                         return null;
                     }
-                    ClipboardBoxWorkingStatus = foldersFound + C.L.DateienZusammenfassen;
+                    ClipboardBoxWorkingStatus = filesLeft + C.L.DateienZusammenfassen;
                     //Schritt 03: Kopiere Verzeichnisse und Dateien
                     var localFolderName = CopyFileHelper.GetFolderName(itemToCopy);
                     var target = Path.Combine(newTempDir, localFolderName ?? "");
                     if (localFolderName != null)
                         if (!CopyFileHelper.CreateDirectories(folders[folderIndex], itemToCopy, target))
                             return null;
-                    CopyFileHelper.CopyFiles(folderCollection[folderIndex], itemToCopy, target, this, ref foldersFound);
+                    CopyFileHelper.CopyFiles(fileLists[folderIndex], itemToCopy, target, this, ref filesLeft);
                     folderIndex++;
-                    foldersFound--;
+                    filesLeft--;
                 }
                 // Schritt 04: Prüfen, ob alle Dateien vorhanden sind
                 folderIndex = 0;
@@ -1762,7 +1762,7 @@ namespace CloudClippy.ViewModel
                     ClipboardBoxWorkingStatus = C.L.CheckFiles;
                     var localFolderName = CopyFileHelper.GetFolderName(itemToCopy);
                     var target = Path.Combine(newTempDir, localFolderName ?? "");
-                    if (!CopyFileHelper.CheckFilesExist(folderCollection[folderIndex], itemToCopy, target))
+                    if (!CopyFileHelper.CheckFilesExist(fileLists[folderIndex], itemToCopy, target))
                         return null;
                     folderIndex++;
                 }
@@ -1865,20 +1865,20 @@ namespace CloudClippy.ViewModel
         internal void OpenHistoryElementInBrowser(int id)
         {
             CloudElement element = null;
-            var updateElement = GetHistoryElement(id);
-            if (updateElement == null)
+            var historyElement = GetHistoryElement(id);
+            if (historyElement == null)
             {
                 return;
             }
-            if (updateElement is HistoryTextElement)
+            if (historyElement is HistoryTextElement)
             {
-                element = account.GetTextElement(updateElement.ForeignId);
+                element = account.GetTextElement(historyElement.ForeignId);
             }
             else
             {
-                if (updateElement is HistoryFileElement)
+                if (historyElement is HistoryFileElement)
                 {
-                    element = account.GetFileElement(updateElement.ForeignId);
+                    element = account.GetFileElement(historyElement.ForeignId);
                 }
             }
             if (element == null)
@@ -1905,22 +1905,22 @@ namespace CloudClippy.ViewModel
         {
             IsWorking = true;
             var element = GetHistoryElement(id);
-            CloudElement updateElement = null;
+            CloudElement cloudElement = null;
             if (element is HistoryFileElement)
             {
-                updateElement = account.GetFileElement(element.ForeignId);
+                cloudElement = account.GetFileElement(element.ForeignId);
             }
             else
             {
                 if (element is HistoryTextElement)
                 {
-                    updateElement = account.GetTextElement(element.ForeignId);
+                    cloudElement = account.GetTextElement(element.ForeignId);
                 }
             }
-            if (updateElement is TextElement)
+            if (cloudElement is TextElement)
             {
                
-               var textElement = (updateElement as TextElement);
+               var textElement = (cloudElement as TextElement);
                 ClipboardBoxWorkingStatus =
                     string.Format(
                         C.L.Loading,
@@ -1931,7 +1931,7 @@ namespace CloudClippy.ViewModel
                     string downloadText = null;
                     try
                     {
-                        downloadText = account.DownloadText(updateElement.Id);
+                        downloadText = account.DownloadText(cloudElement.Id);
                     }
                     catch (WebException)
                     {
@@ -1995,9 +1995,9 @@ namespace CloudClippy.ViewModel
                 });
                 return;
             }
-                if (updateElement is FileElement)
+                if (cloudElement is FileElement)
                 {
-                   var fileElement = updateElement as FileElement;
+                   var fileElement = cloudElement as FileElement;
                 ClipboardBoxWorkingStatus =
                     string.Format(
                         C.L.Loading2,
@@ -2008,7 +2008,7 @@ namespace CloudClippy.ViewModel
                     string filename = null;
                     try
                     {
-                        filename = account.DownloadFile(updateElement.Id);
+                        filename = account.DownloadFile(cloudElement.Id);
                     }
                     catch (WebException)
                     {
@@ -2208,16 +2208,16 @@ namespace CloudClippy.ViewModel
         internal void CopyLinkToClipboard(int id)
         {
             CloudElement element = null;
-            var updateElement = GetHistoryElement(id);
-            if (updateElement is HistoryTextElement)
+            var historyElement = GetHistoryElement(id);
+            if (historyElement is HistoryTextElement)
             {
-                element = account.GetTextElement(updateElement.ForeignId);
+                element = account.GetTextElement(historyElement.ForeignId);
             }
             else
             {
-                if (updateElement is HistoryFileElement)
+                if (historyElement is HistoryFileElement)
                 {
-                    element = account.GetFileElement(updateElement.ForeignId);
+                    element = account.GetFileElement(historyElement.ForeignId);
                 }
             }
             if (element == null)
