@@ -13,7 +13,7 @@ namespace CloudClippy.Utils
     {
         public static void ZipFiles(string inputFolderPath, string outputPathAndFile, string password, TrayMenuModel trayMenuModel)
         {
-            ArrayList ar = GenerateFileList(inputFolderPath); //generate file list
+            ArrayList fileList = GenerateFileList(inputFolderPath); //generate file list
 
              // Parent path length, without a trailing separator, plus one separator is cut from each
              // file path, so entry names start with the input folder's own name. For example, with
@@ -32,22 +32,22 @@ namespace CloudClippy.Utils
             ZipEntry ZipEntry;
             FileStream ObjFileStream; byte[] content;
             int cnt = 0;
-            foreach (string Fil in ar)//for each file, generate a zipentry
+            foreach (string file in fileList)//for each file, generate a zipentry
             {
                 // Abort is checked only between files. Breaking out still finishes and closes the
                 // stream, so a partial archive is left on disk.
                 if (trayMenuModel.IsAborting)
                     break;
                 // The countdown counts the current file, so the first file shows the total count.
-                trayMenuModel.ClipboardBoxWorkingStatus = (ar.Count - cnt).ToString() + C.L.Packen;
-                ZipEntry = new ZipEntry(Fil.Remove(0, TrimLength));
+                trayMenuModel.ClipboardBoxWorkingStatus = (fileList.Count - cnt).ToString() + C.L.Packen;
+                ZipEntry = new ZipEntry(file.Remove(0, TrimLength));
                 OutputStream.PutNextEntry(ZipEntry);
 
                 // Empty-folder markers get an entry but no data.
-                if (!Fil.EndsWith(@"/")) // if a file ends with '/' its a directory
+                if (!file.EndsWith(@"/")) // if a file ends with '/' its a directory
                 {
                     // The whole file is buffered in memory before it is written.
-                    using (ObjFileStream = File.OpenRead(Fil))
+                    using (ObjFileStream = File.OpenRead(file))
                     {
                         content = new byte[ObjFileStream.Length];
                         ObjFileStream.Read(content, 0, content.Length);
@@ -61,41 +61,41 @@ namespace CloudClippy.Utils
         }
         static ArrayList GenerateFileList(string Dir)
         {
-           ArrayList fils = new ArrayList();
+           ArrayList files = new ArrayList();
            bool Empty = true;
            foreach (string file in Directory.GetFiles(Dir)) // add all files in directory
            {
-               fils.Add(file);
+               files.Add(file);
                Empty = false;
            }
            // A folder is listed as an empty marker only when it has neither files nor subfolders.
            if (Empty && Directory.GetDirectories(Dir).Length == 0)
            {
-               fils.Add(Dir + @"/"); // empty directory, add to list
+               files.Add(Dir + @"/"); // empty directory, add to list
            }
            foreach (string dirs in Directory.GetDirectories(Dir)) // recursive method for all subdirectories
                foreach (object obj in GenerateFileList(dirs))
                {
-                   fils.Add(obj);
+                   files.Add(obj);
                }
-           return fils; // return file list
+           return files; // return file list
         }
         public static void UnZipFiles(string zipPathAndFile, string outputFolder, string password, bool deleteZipFile)
         {
-            using ZipInputStream s = new ZipInputStream(File.OpenRead(zipPathAndFile));
+            using ZipInputStream zipStream = new ZipInputStream(File.OpenRead(zipPathAndFile));
             if(password!= null && password != String.Empty)
-                s.Password = password;
+                zipStream.Password = password;
             ZipEntry theEntry;
-            while ((theEntry = s.GetNextEntry()) != null)
+            while ((theEntry = zipStream.GetNextEntry()) != null)
             {
                 string directoryName = outputFolder;
-                string pathToZip = System.IO.Path.GetFileName(theEntry.Name) ;
+                string fileName = System.IO.Path.GetFileName(theEntry.Name) ;
 
                 if (directoryName != "")
                     Directory.CreateDirectory(directoryName);
                     // Directory entries have an empty file name and are skipped. Any entry whose
                     // name contains ".ini" anywhere is skipped too.
-                    if (pathToZip != string.Empty && theEntry.Name.IndexOf(".ini") < 0)
+                    if (fileName != string.Empty && theEntry.Name.IndexOf(".ini") < 0)
                     {
                         string file = directoryName + "\\" + theEntry.Name;
                         // The same space removal is applied to the base path below, so both sides
@@ -108,8 +108,8 @@ namespace CloudClippy.Utils
                         if (!file.StartsWith(basePath, StringComparison.OrdinalIgnoreCase))
                             continue;
                         //create directory
-                        string directoryName2 = Path.GetDirectoryName(file);
-                         if (!Directory.Exists(directoryName2)) Directory.CreateDirectory(directoryName2);
+                        string fileDirectory = Path.GetDirectoryName(file);
+                         if (!Directory.Exists(fileDirectory)) Directory.CreateDirectory(fileDirectory);
 
                         using FileStream streamWriter = File.Create(file);
 
@@ -119,7 +119,7 @@ namespace CloudClippy.Utils
                         {
                             // Read returns 0 at the end of the current entry's data, not at the
                             // end of the archive.
-                            size = s.Read(data, 0, data.Length);
+                            size = zipStream.Read(data, 0, data.Length);
                             if (size > 0)
                             {
                                 streamWriter.Write(data, 0, size);
@@ -133,7 +133,7 @@ namespace CloudClippy.Utils
                     }
             }
 
-            s.Close();
+            zipStream.Close();
             // The archive is deleted only after the stream is closed, even if entries were
             // skipped.
             if (deleteZipFile)
