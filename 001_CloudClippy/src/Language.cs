@@ -727,8 +727,7 @@ namespace CloudClippy
             try
             {
                 var name = "ManualName_" + GetLanguageShortLettersLowercase();
-                var res = (string)typeof(Properties.Settings).GetProperty(name).GetValue(C.S, null);
-                return res;
+                return (string)typeof(Properties.Settings).GetProperty(name).GetValue(C.S, null);
             }
             catch (Exception e)
             {
@@ -853,9 +852,9 @@ namespace CloudClippy
         /// </summary>
         private void allPropertyChanged()
         {
-            foreach (var propertie in m_properties)
+            foreach (var propertyName in m_properties)
             {
-                this.NotifyPropertyChanged(propertie);
+                this.NotifyPropertyChanged(propertyName);
             }
         }
                
@@ -944,18 +943,18 @@ namespace CloudClippy
             // this class to be a string; any other type throws InvalidCastException.
             if (defaultValue.Length == 1)
             {
-                var str = (DefaultValueAttribute)defaultValue[0];
-                defaultValueStr = str != null ? (string)str.Value : string.Empty;
+                var defaultAttribute = (DefaultValueAttribute)defaultValue[0];
+                defaultValueStr = defaultAttribute != null ? (string)defaultAttribute.Value : string.Empty;
             }
 
             // Without a German attribute, germanValueStr stays empty, so a German UI gets no
             // fallback text for that property.
             if (germanValue.Length == 1)
             {
-                var str = (GermanAttribute) germanValue[0];
+                var germanAttribute = (GermanAttribute) germanValue[0];
 
-                germanValueStr = str != null
-                                     ? str.Value
+                germanValueStr = germanAttribute != null
+                                     ? germanAttribute.Value
                                      : defaultValueStr;
             }
 
@@ -964,13 +963,13 @@ namespace CloudClippy
             // is empty, the property is left as it was. For example, WelcomeForm_6Text has an
             // empty English default, so in English it keeps the empty entry set by Load, while in
             // German it becomes " hoch".
-            var q = this.IsGerman() ? germanValueStr : defaultValueStr;
+            var fallbackText = this.IsGerman() ? germanValueStr : defaultValueStr;
 
-            if (!string.IsNullOrEmpty(q))
+            if (!string.IsNullOrEmpty(fallbackText))
             {
-                C.log(string.Format("PROPERTY {0} NOT SET! Replacing with DefaultValue {1}", propertyName, q));
+                C.log(string.Format("PROPERTY {0} NOT SET! Replacing with DefaultValue {1}", propertyName, fallbackText));
 
-                typeof(Language).GetProperty(propertyName).SetValue(this, q, null);
+                typeof(Language).GetProperty(propertyName).SetValue(this, fallbackText, null);
             }
         }
 
@@ -1026,7 +1025,7 @@ namespace CloudClippy
                         // default.lang never receives them; the same holds for the German map and
                         // de.lang. Add cannot hit a repeated key because property names are
                         // unique.
-                        EnglishAttributeEntries.Add(s, (string)((DefaultValueAttribute)defaultValue[0]).Value);
+                        EnglishAttributeEntries.Add(s, tempDefaultValue);
                     }
 
                     if (germanValue.Length == 1)
@@ -1091,8 +1090,7 @@ namespace CloudClippy
 
             if (GermanAttributeEntries.Count > 0 && File.Exists(fPath2))
             {
-                var fPathDe = Directory.GetCurrentDirectory() + "\\lang\\de.lang";
-                var quelleDe = AbFlexTrans.LoadFromFile(fPathDe);
+                var quelleDe = AbFlexTrans.LoadFromFile(fPath2);
 
                 foreach (var entry in GermanAttributeEntries)
                 {
