@@ -87,7 +87,7 @@ namespace Tests
         public void AbortedUploadIsCancelled()
         {
             var account = NewAccount();
-            account.transferDataStatusEventArgs += delegate { account.AbortUpload(); };
+            account.transferDataStatusChanged += delegate { account.AbortUpload(); };
 
             Assert.Throws<OperationCanceledException>(() => account.PostFile(NewFile("big.bin", 1000000)));
             account.GetFileElements();

@@ -15,97 +15,13 @@ namespace CloudClippy.Model {
 
   class Account {
     #region Events
-    private Action<Exception> uploadRequestCompleted;
+    public event Action<Exception> UploadRequestCompleted;
 
-    public event Action<Exception> UploadRequestCompleted {
-      add {
-        Action<Exception> previousHandler;
-        Action<Exception> currentHandler = this.uploadRequestCompleted;
-        do {
-          previousHandler = currentHandler;
-          Action<Exception> newHandler = (Action<Exception>)Delegate.Combine(previousHandler, value);
-          currentHandler = System.Threading.Interlocked.CompareExchange(ref this.uploadRequestCompleted, newHandler, previousHandler);
-        } while (currentHandler != previousHandler);
-      }
-      remove {
-        Action<Exception> previousHandler;
-        Action<Exception> currentHandler = this.uploadRequestCompleted;
-        do {
-          previousHandler = currentHandler;
-          Action<Exception> newHandler = (Action<Exception>)Delegate.Remove(previousHandler, value);
-          currentHandler = System.Threading.Interlocked.CompareExchange(ref this.uploadRequestCompleted, newHandler, previousHandler);
-        } while (currentHandler != previousHandler);
-      } 
-    }
+    public event Action<Notification> notificationArrived;
 
-    private Action<Notification> notificationArrivedEvent;
+    public event Action collectionChanged;
 
-    public event Action<Notification> notificationArrived {
-      add {
-        Action<Notification> previousHandler;
-        Action<Notification> currentHandler = this.notificationArrivedEvent;
-        do {
-          previousHandler = currentHandler;
-          Action<Notification> newHandler = (Action<Notification>)Delegate.Combine(previousHandler, value);
-          currentHandler = System.Threading.Interlocked.CompareExchange(ref this.notificationArrivedEvent, newHandler, previousHandler);
-        } while (currentHandler != previousHandler);
-      }
-      remove {
-        Action<Notification> previousHandler;
-        Action<Notification> currentHandler = this.notificationArrivedEvent;
-        do {
-          previousHandler = currentHandler;
-          Action<Notification> newHandler = (Action<Notification>)Delegate.Remove(previousHandler, value);
-          currentHandler = System.Threading.Interlocked.CompareExchange(ref this.notificationArrivedEvent, newHandler, previousHandler);
-        } while (currentHandler != previousHandler);
-      }
-    }
-
-    private Action collectionChangedEvent;
-
-    public event Action collectionChanged {
-      add {
-        Action previousHandler;
-        Action currentHandler = this.collectionChangedEvent;
-        do {
-          previousHandler = currentHandler;
-          Action newHandler = (Action)Delegate.Combine(previousHandler, value);
-          currentHandler = System.Threading.Interlocked.CompareExchange(ref this.collectionChangedEvent, newHandler, previousHandler);
-        } while (currentHandler != previousHandler);
-      }
-      remove {
-        Action previousHandler;
-        Action currentHandler = this.collectionChangedEvent;
-        do {
-          previousHandler = currentHandler;
-          Action newHandler = (Action)Delegate.Remove(previousHandler, value);
-          currentHandler = System.Threading.Interlocked.CompareExchange(ref this.collectionChangedEvent, newHandler, previousHandler);
-        } while (currentHandler != previousHandler);
-      }
-    }
-
-    private EventHandler<TransferDataStatusEventArgs> transferDataStatusEvent;
-
-    public event EventHandler<TransferDataStatusEventArgs> transferDataStatusEventArgs {
-      add {
-        EventHandler<TransferDataStatusEventArgs> previousHandler;
-        EventHandler<TransferDataStatusEventArgs> currentHandler = this.transferDataStatusEvent;
-        do {
-          previousHandler = currentHandler;
-          EventHandler<TransferDataStatusEventArgs> newHandler = (EventHandler<TransferDataStatusEventArgs>)Delegate.Combine(previousHandler, value);
-          currentHandler = System.Threading.Interlocked.CompareExchange(ref this.transferDataStatusEvent, newHandler, previousHandler);
-        } while (currentHandler != previousHandler);
-      }
-      remove {
-        EventHandler<TransferDataStatusEventArgs> previousHandler;
-        EventHandler<TransferDataStatusEventArgs> currentHandler = this.transferDataStatusEvent;
-        do {
-          previousHandler = currentHandler;
-          EventHandler<TransferDataStatusEventArgs> newHandler = (EventHandler<TransferDataStatusEventArgs>)Delegate.Remove(previousHandler, value);
-          currentHandler = System.Threading.Interlocked.CompareExchange(ref this.transferDataStatusEvent, newHandler, previousHandler);
-        } while (currentHandler != previousHandler);
-      }
-    } 
+    public event EventHandler<TransferDataStatusEventArgs> transferDataStatusChanged;
     #endregion
 
     #region Fields and Members
@@ -319,7 +235,7 @@ namespace CloudClippy.Model {
           }
           this.UpdateElementsAndNotifyView();
           this.lastNotificationId = notification.Id;
-          this.notificationArrivedEvent(notification);          
+          this.notificationArrived(notification);          
           break;
         case NotificationType.DeletedElement:
           if (this.lastNotificationId == null || notification.Id == this.lastNotificationId || (this.lastlyDeletedElementResult != null && this.lastlyDeletedElementResult.Contains(notification.Id))) {
@@ -328,7 +244,7 @@ namespace CloudClippy.Model {
           }
           this.UpdateElementsAndNotifyView();
           this.lastNotificationId = notification.Id;
-          this.notificationArrivedEvent(notification);          
+          this.notificationArrived(notification);          
           break;
         case NotificationType.AutomaticDeleteByDownloadLimit:
           if (notification.Read > 0) {
@@ -336,7 +252,7 @@ namespace CloudClippy.Model {
               return;
           }
           this.UpdateElementsAndNotifyView();
-          this.notificationArrivedEvent(notification);          
+          this.notificationArrived(notification);          
           break;
         case NotificationType.AutomaticDeleteByTime:
           if (notification.Read > 0) {
@@ -344,7 +260,7 @@ namespace CloudClippy.Model {
               return;
           }
           this.UpdateElementsAndNotifyView();
-          this.notificationArrivedEvent(notification);          
+          this.notificationArrived(notification);          
           break;
       }
     }
@@ -352,7 +268,7 @@ namespace CloudClippy.Model {
     private void UpdateElementsAndNotifyView() {
       this.GetTextElements();
       this.GetFileElements();
-      this.collectionChangedEvent();
+      this.collectionChanged();
       this.UpdateAccountInfo();
     }
 
@@ -401,7 +317,7 @@ namespace CloudClippy.Model {
         }
         if (Application.Current != null) {
           Application.Current.Dispatcher.BeginInvoke((ThreadStart)delegate {
-            if (this.uploadRequestCompleted != null) { this.uploadRequestCompleted(exRequest); }
+            if (this.UploadRequestCompleted != null) { this.UploadRequestCompleted(exRequest); }
           });
         };
       }));
@@ -437,7 +353,7 @@ namespace CloudClippy.Model {
         }
         if (Application.Current != null) {
           Application.Current.Dispatcher.BeginInvoke((ThreadStart)delegate {
-            if (this.uploadRequestCompleted != null) { this.uploadRequestCompleted(exRequest); }
+            if (this.UploadRequestCompleted != null) { this.UploadRequestCompleted(exRequest); }
           });
         };
       }));
@@ -507,11 +423,11 @@ namespace CloudClippy.Model {
           client_UploadProgressChanged(uploadedSoFar, totalLength);
 
           if (this.isAborting) {
-            var lastDate = DateTime.Now;
+            var abortStart = DateTime.Now;
             try {
               httpClient.Abort();
             } catch { }
-            GeneralHelper.BrakeOperation(lastDate, TimeSpan.FromSeconds(3));
+            GeneralHelper.BrakeOperation(abortStart, TimeSpan.FromSeconds(3));
             throw new OperationCanceledException();
           }
         }
@@ -586,14 +502,14 @@ namespace CloudClippy.Model {
 
     void client_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e) {
       // Invokes when download progress changes.
-      if (this.transferDataStatusEvent != null) {
-        this.transferDataStatusEvent(this, new TransferDataStatusEventArgs(e.BytesReceived, e.TotalBytesToReceive));
+      if (this.transferDataStatusChanged != null) {
+        this.transferDataStatusChanged(this, new TransferDataStatusEventArgs(e.BytesReceived, e.TotalBytesToReceive));
       }
     }
 
     void client_UploadProgressChanged(long bytesUploaded, long totalBytes) {
-      if (this.transferDataStatusEvent != null) {
-        this.transferDataStatusEvent(this, new TransferDataStatusEventArgs(bytesUploaded, totalBytes));
+      if (this.transferDataStatusChanged != null) {
+        this.transferDataStatusChanged(this, new TransferDataStatusEventArgs(bytesUploaded, totalBytes));
       }
     }
 

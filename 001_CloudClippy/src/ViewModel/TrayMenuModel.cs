@@ -812,7 +812,7 @@ namespace CloudClippy.ViewModel
             account = new Account();
             account.collectionChanged += account_collectionChanged;
             account.notificationArrived += account_notificationArrived;
-            account.transferDataStatusEventArgs += account_transferDataReceived;
+            account.transferDataStatusChanged += account_transferDataReceived;
 
             if (!Directory.Exists(tempDirectory))
             {
