@@ -32,7 +32,7 @@ namespace CloudClippy {
         if (m_mainWindow != null)
           throw new Exception();
         m_mainWindow = value;
-        m_mainWindow.InitiResizer();    
+        m_mainWindow.InitResizer();    
         m_mainWindow.WindowMoveElement = m_move;
         m_mainWindow.WindowStyle = System.Windows.WindowStyle.None;
         m_mainWindow.Deactivated += delegate(Object d, EventArgs e) {
@@ -47,9 +47,9 @@ namespace CloudClippy {
         // The window state can change without the button, so the button mode is resynced on every
         // activation and once right now.
         m_mainWindow.Activated += delegate(Object d, EventArgs e) {
-          check();
+          checkWindowState();
         };
-        check();
+        checkWindowState();
       }
     }
 
@@ -60,7 +60,7 @@ namespace CloudClippy {
     /// <summary>
     /// Shows Minimize mode (restore) while maximized and Maximize mode otherwise.
     /// </summary>
-    private void check() {
+    private void checkWindowState() {
       if (m_mainWindow.WindowState == System.Windows.WindowState.Maximized)
         m_minMaxBox.Modus = MinMaxButton.ModusTyps.Minimize;
       else
@@ -115,7 +115,7 @@ namespace CloudClippy {
     }
 
     private void m_minMaxBox_MouseDown(object sender, MouseButtonEventArgs e) {
-      // Decides by the button's mode, not the window state, so check() must keep the two in step.
+      // Decides by the button's mode, not the window state, so checkWindowState() must keep the two in step.
       if (m_minMaxBox.Modus == MinMaxButton.ModusTyps.Maximize) {
         m_mainWindow.WindowState = System.Windows.WindowState.Maximized;
         m_minMaxBox.Modus = MinMaxButton.ModusTyps.Minimize;
@@ -131,7 +131,7 @@ namespace CloudClippy {
       // A left-button drag on the title strip can change the window state, so the mode is resynced
       // while dragging.
       if (e.LeftButton == MouseButtonState.Pressed)
-        check();
+        checkWindowState();
     }
 
 

@@ -14,7 +14,7 @@ namespace CloudClippy {
 
     public static MainWindow Handle {get;set;}
 
-    public FormSwitcher FormStwitcher {
+    public FormSwitcher FormSwitcher {
       get {
         return m_formSwitcher;
       }

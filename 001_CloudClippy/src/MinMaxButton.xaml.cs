@@ -22,16 +22,16 @@ namespace CloudClippy
             {
                 m_modus = value;
                 if (m_modus == ModusTyps.Maximize)
-                    set(1, 0);
+                    setOpacity(1, 0);
                 else
-                    set(0, 1);
+                    setOpacity(0, 1);
             }
         }
 
         /// <summary>
         /// maxOpacity drives the single square, minOpacity the two overlapping squares.
         /// </summary>
-        private void set(double maxOpacity, double minOpacity)
+        private void setOpacity(double maxOpacity, double minOpacity)
         {
             m_max1.Opacity = maxOpacity;
             m_max2.Opacity = maxOpacity;

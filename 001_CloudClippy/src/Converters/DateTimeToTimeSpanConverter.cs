@@ -15,11 +15,7 @@ namespace CloudClippy.Converters
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             // Unset or non-date values are left out; fewer than two dates give a zero span.
-            var dates = values.Where(e => e is DateTime).Select(e =>
-                {
-                    if (!(e is DateTime)) return default(DateTime);
-                    return (DateTime)e;
-                });
+            var dates = values.OfType<DateTime>();
 
             if (dates.Count() < 2)
             {
@@ -29,9 +25,7 @@ namespace CloudClippy.Converters
             DateTime max = dates.Max();
             DateTime min = dates.Min();
 
-            TimeSpan span = max - min;
-
-            return span;
+            return max - min;
         }
 
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture)

@@ -18,7 +18,7 @@ namespace CloudClippy.Utils
         /// <summary>
         /// A resizable window gets a resize grip, since it has no border to drag.
         /// </summary>
-        public void InitiResizer()
+        public void InitResizer()
         {
             if (ResizeMode == ResizeMode.CanResize)
                 ResizeMode = ResizeMode.CanResizeWithGrip;

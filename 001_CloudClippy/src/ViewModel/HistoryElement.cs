@@ -50,10 +50,7 @@ namespace CloudClippy.ViewModel
         /// </summary>
         public int Compare(HistoryElement y, HistoryElement x)
         {
-            DateTime xDT = x.CreatedOn;
-            DateTime yDT = y.CreatedOn;
-
-            return System.DateTime.Compare(xDT, yDT);
+            return System.DateTime.Compare(x.CreatedOn, y.CreatedOn);
         }
     }
     //***********************************************
@@ -77,8 +74,7 @@ namespace CloudClippy.ViewModel
             {
                 // The getter returns a trimmed form with Length info attached, not the raw value
                 // that was set.
-                string theString = Utils.GeneralHelper.AttachLengthInfo(Utils.GeneralHelper.GetTrimmedString(this.description), this.Length);
-                return theString;
+                return Utils.GeneralHelper.AttachLengthInfo(Utils.GeneralHelper.GetTrimmedString(this.description), this.Length);
             }
             set
             {

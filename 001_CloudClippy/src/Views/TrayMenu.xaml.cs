@@ -111,10 +111,10 @@ namespace CloudClippy.Views
 			return IntPtr.Zero;
 		}
 
-		private bool IsOverClientArea(IntPtr hwnd, IntPtr wParam, IntPtr LParam) {
+		private bool IsOverClientArea(IntPtr hwnd, IntPtr wParam, IntPtr lParam) {
 			// Asks the default procedure directly for the hit-test result, so it is unaffected by
 			// this hook having swallowed WM_NCHITTEST.
-			IntPtr result = DefWindowProc(hwnd, TrayMenu.WM_NCHITTEST, wParam, LParam);
+			IntPtr result = DefWindowProc(hwnd, TrayMenu.WM_NCHITTEST, wParam, lParam);
 			if (result.ToInt32() == TrayMenu.HTCLIENT)
 				return true;
 			return false;
@@ -176,10 +176,10 @@ namespace CloudClippy.Views
 			notifyIcon.ShowBalloonTip(1000, "CloudClippy", message, ToolTipIcon.Info);
 		}
 
-		void modelObject_infoMessage(string obj)
+		void modelObject_infoMessage(string message)
 		{
-			if (!Dispatcher.CheckAccess()) { Dispatcher.Invoke(new Action<string>(modelObject_infoMessage), obj); return; }
-			MessageBox.Show(obj, "CloudClippy", MessageBoxButton.OK, MessageBoxImage.Information);
+			if (!Dispatcher.CheckAccess()) { Dispatcher.Invoke(new Action<string>(modelObject_infoMessage), message); return; }
+			MessageBox.Show(message, "CloudClippy", MessageBoxButton.OK, MessageBoxImage.Information);
 		}
 
 		void modelObject_notificationPopup(NotificationFormType notificationType, string reason)
@@ -271,9 +271,7 @@ namespace CloudClippy.Views
 
 		void modelObject_externalSynchronisation(object sender, CollectionChangedEventArgs e)
 		{
-			string description = e.Description;
-			string title = e.Title;
-			notifyIcon.ShowBalloonTip(1000, title, description, ToolTipIcon.Info);
+			notifyIcon.ShowBalloonTip(1000, e.Title, e.Description, ToolTipIcon.Info);
 		}
 
 		private void btnClipboardBoxAction_Click(object sender, RoutedEventArgs e)
@@ -381,8 +379,8 @@ namespace CloudClippy.Views
 		private void HistoryItem_Click(object sender, RoutedEventArgs e)
 		{
 			// The Tag is bound to the item Id; int.Parse throws if it is missing or not numeric.
-			var i = int.Parse(((Hyperlink)sender).Tag.ToString());
-			modelObject.OpenHistoryElementInBrowser(i);
+			var id = int.Parse(((Hyperlink)sender).Tag.ToString());
+			modelObject.OpenHistoryElementInBrowser(id);
 		}
 
 		private void Window_Activated(object sender, EventArgs e)
@@ -497,7 +495,7 @@ namespace CloudClippy.Views
 
 		private void passwordBox_KeyDown(object sender, System.Windows.Input.KeyEventArgs e)
 		{
-			if(e.Key == Key.Return || e.Key == Key.Return) {
+			if(e.Key == Key.Return) {
 				// Marks the key handled so that Enter goes no further after starting the login.
 				e.Handled = true;
 				Connect_Click(this, new RoutedEventArgs());
