@@ -28,7 +28,7 @@ namespace AbWpfRegistration
 		AbUserInfo CurrentUser;					// This object is passed to the registration email url.
 		private const string AbApiUrl = "https://www.vendor.example/" ;
 		private static bool cancel; 						// Cancel thread.
-		private bool m_emailTextLostForcusFirstTime;		// Avoid checking true oranger border around email text box every time typing.
+		private bool m_emailTextLostFocusFirstTime;		// Avoid checking true oranger border around email text box every time typing.
 		private bool textHasChanged = false;				// if text has changed inside thread then cancel the rest.
 		
 		public MainWindow(
@@ -411,7 +411,7 @@ namespace AbWpfRegistration
 		{
 			textHasChanged = true;
 			
-			if (m_emailTextLostForcusFirstTime)
+			if (m_emailTextLostFocusFirstTime)
 				CheckIsEmailOkayAndSetFeedback(true);
 			
 			if (InternetTools.IsEmailValidRegex(m_email.Text) || String.IsNullOrEmpty(m_email.Text))
@@ -496,7 +496,7 @@ namespace AbWpfRegistration
 		
 		private void m_email_LostFocus(System.Object sender, RoutedEventArgs e)
 		{
-			m_emailTextLostForcusFirstTime = true;
+			m_emailTextLostFocusFirstTime = true;
 		}
 		
 		private void m_unlockingText_MouseUp(System.Object sender, MouseButtonEventArgs e)

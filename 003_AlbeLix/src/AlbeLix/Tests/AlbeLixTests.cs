@@ -22,7 +22,7 @@ namespace AlbeLix.Tests {
         }
 
         [Test]
-        public void IsEmailVaildTest() {
+        public void IsEmailValidTest() {
             List<string> list = new List<string>();
             // Both a plus-tagged local part and non-ASCII letters must be accepted.
             list.Add("tester+test@mailhost.example");
